@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
+using battle;
 
 namespace Battlefield_Simulator_2019
 {
@@ -47,7 +48,7 @@ namespace Battlefield_Simulator_2019
             cmbLB_MapsAvailable.GotFocus += cmbLB_MapsAvailable_GotFocus;
             tmrIntro.Interval = 4000;
             tmrIntro.Tick += tmrIntro_Tick;
-            picIntro.Image = Properties.Resources.BattleField_Intro;
+            picIntro.Image = Resources.BattleField_Intro;
             picIntro.SizeMode = PictureBoxSizeMode.AutoSize;
             Controls.Add(picIntro);
             picIntro.BringToFront();
@@ -198,14 +199,14 @@ namespace Battlefield_Simulator_2019
             double dblOffsetX = ptOrg.X * .7, dblOffsetY = ptOrg.Y * .7;
 
             for (battle.classBattle.enuInitialUnitLocDirIndices index = battle.classBattle.enuInitialUnitLocDirIndices.Red_N;
-                (int)index < (int)(battle.classBattle.enuInitialUnitLocDirIndices._num_RedLocDirIndices); index = index + 1)
+                (int)index < (int)(battle.classBattle.enuInitialUnitLocDirIndices._num_RedInitialLocIndices); index = index + 1)
             {
                 // Places the direction labels on an ellipse, spaced evenly by index, so index 0
                 // sits straight up and the rest go clockwise. Sin drives X and negated Cos drives
                 // Y because screen Y grows downward. For example, with 4 directions, index 1 gives
                 // an angle of π/2, so X is +dblOffsetX and Y is 0, which puts the label to the
                 // right of the centre.
-                double dblAngle = ((double)((int)index)) / ((double)((int)battle.classBattle.enuInitialUnitLocDirIndices._num_RedLocDirIndices)) * 2 * Math.PI;
+                double dblAngle = ((double)((int)index)) / ((double)((int)battle.classBattle.enuInitialUnitLocDirIndices._num_RedInitialLocIndices)) * 2 * Math.PI;
                 Point ptOffset = new Point();
                 ptOffset.X = (int)(dblOffsetX * Math.Sin(dblAngle));
                 ptOffset.Y = -(int)(dblOffsetY * Math.Cos(dblAngle));
@@ -246,7 +247,7 @@ namespace Battlefield_Simulator_2019
             cmbLB_MapsAvailable.Items.Clear();
             // Shows bare map names without the folder or the ".map" extension. The selection
             // handler adds both back to build the path.
-            foreach (String strFile in strFiles) cmbLB_MapsAvailable.Items.Add(strFile.Substring(0, strFile.Length - ".map".Length).Replace(strDir + @"\", ""));
+            foreach (String strFile in strFiles) cmbLB_MapsAvailable.Items.Add(strFile.Substring(0, strFile.Length - ".map".Length).Replace(strDir + Path.DirectorySeparatorChar, ""));
 
             rdbLB_Units_Blue_Control_Computer.Checked = true;
             rdbLB_Units_Red_Control_Player.Checked = true;
@@ -348,7 +349,7 @@ namespace Battlefield_Simulator_2019
             if (rebuildList)
             {
                 cmbLB_MapsAvailable.Items.Clear();
-                foreach (string strFile in strMapFilenames) cmbLB_MapsAvailable.Items.Add(strFile.Substring(0, strFile.Length - ".map".Length).Replace(strDir + @"\", ""));
+                foreach (string strFile in strMapFilenames) cmbLB_MapsAvailable.Items.Add(strFile.Substring(0, strFile.Length - ".map".Length).Replace(strDir + Path.DirectorySeparatorChar, ""));
             }
         }
 
@@ -356,10 +357,10 @@ namespace Battlefield_Simulator_2019
         {
             if (battlefield != null)
             {
-                // Both operands test player1, so only that queue decides whether the user is asked
+                // Both operands test player, so only that queue decides whether the user is asked
                 // before the current battle is dropped.
-                if (battlefield.Unit_Q[(int)battle.classBattle.enuColorControlledBy.player1] != null &&
-                    battlefield.Unit_Q[(int)battle.classBattle.enuColorControlledBy.player1] != null)
+                if (battlefield.Unit_Q[(int)battle.classBattle.enuColorControlledBy.player] != null &&
+                    battlefield.Unit_Q[(int)battle.classBattle.enuColorControlledBy.player] != null)
                 {
                     if (MessageBox.Show("Quit current battle?", "Are you sure?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {
@@ -429,9 +430,9 @@ namespace Battlefield_Simulator_2019
             // Labels are created once. Later launches only reposition them.
             if (lblRedInvasionDirLabels == null)
             {
-                lblRedInvasionDirLabels = new Label[(int)battle.classBattle.enuInitialUnitLocDirIndices._num_RedLocDirIndices];
+                lblRedInvasionDirLabels = new Label[(int)battle.classBattle.enuInitialUnitLocDirIndices._num_RedInitialLocIndices];
                 for (battle.classBattle.enuInitialUnitLocDirIndices index = battle.classBattle.enuInitialUnitLocDirIndices.Red_N;
-                    (int)index < (int)(battle.classBattle.enuInitialUnitLocDirIndices._num_RedLocDirIndices); index = index + 1)
+                    (int)index < (int)(battle.classBattle.enuInitialUnitLocDirIndices._num_RedInitialLocIndices); index = index + 1)
                 {
                     battle.classDirLabel lbl = new battle.classDirLabel();
                     grbLB_RedInvasionDirection.Controls.Add(lbl);
@@ -497,7 +498,7 @@ namespace Battlefield_Simulator_2019
             // File.Exists check uses the full path.
             string strMapFile = cmbLB_MapsAvailable.SelectedItem.ToString() + ".map";
             string strDir = Directory.GetCurrentDirectory();
-            string strMapPath = strDir + @"\" + strMapFile;
+            string strMapPath = strDir + Path.DirectorySeparatorChar + strMapFile;
 
             if (File.Exists(strMapPath))
             {
@@ -513,8 +514,8 @@ namespace Battlefield_Simulator_2019
 
         private void btnBL_Go_Click(object sender, EventArgs e)
         {
-            battlefield.Control_Blue = rdbLB_Units_Blue_Control_Computer.Checked ? battle.classBattle.enuColorControlledBy.computer : battle.classBattle.enuColorControlledBy.player1;
-            battlefield.Control_Red = rdbLB_Units_Red_Control_Computer.Checked ? battle.classBattle.enuColorControlledBy.computer : battle.classBattle.enuColorControlledBy.player1;
+            battlefield.Control_Blue = rdbLB_Units_Blue_Control_Computer.Checked ? battle.classBattle.enuColorControlledBy.computer : battle.classBattle.enuColorControlledBy.player;
+            battlefield.Control_Red = rdbLB_Units_Red_Control_Computer.Checked ? battle.classBattle.enuColorControlledBy.computer : battle.classBattle.enuColorControlledBy.player;
 
             addBlueUnits(ref battlefield);
             addRedUnits(ref battlefield);

@@ -615,8 +615,8 @@ namespace battle
                         return;//goodbye
                 }
             }//else, attack, the unit can be dying so that we can disperse the allowed squares.
-            PlyerSelectedUnit.attack();// 
-            unit_Animated = PlyerSelectedUnit;
+            PlyerSelectedUnit.attack(PlyerSelectedUnit.udrAttackLoc, PlyerSelectedUnit.attackType);// 
+            unit_Animated = udrAnimation.unit = PlyerSelectedUnit;
             unshadeMap();
             //the artillery barrage animation requires the inital animation phase to be set
             udrAnimation.animation_AttackPhase = enuAttackAnimationPhase.init;

@@ -308,9 +308,9 @@ namespace battle
 
         classBattle.enuUnitColors otherClr()
         {
-            // Steps to the next colour and wraps at _num_colors. With two colours this always
+            // Steps to the next colour and wraps at _numUnitColors. With two colours this always
             // yields the opposing side.
-            return (classBattle.enuUnitColors)(((int)myClr + 1) % (int)(classBattle.enuUnitColors._num_colors));
+            return (classBattle.enuUnitColors)(((int)myClr + 1) % (int)(classBattle.enuUnitColors._numUnitColors));
         }
 
         private bool ClrIsSameAsMyClr(classBattle.enuUnitColors clr)

@@ -120,6 +120,7 @@ namespace battle
             //Background for selected type
             pnlBackOfSelectedPic.Width = pnlBackOfSelectedPic.Height = 45;
             pnlBackOfSelectedPic.BackColor = Color.Black;
+            Controls.Add(pnlBackOfSelectedPic);
 
             //Terrain Type display and selection
             for (int j = 0; j <= 6 - 1; j++)
@@ -479,9 +480,9 @@ namespace battle
             // SelectedNewTerrainType changes, since that value is the index.
             picSelection[(int)SelectedNewTerrainType].Image = callingForm.cLibBattle.getTerrainImage(picSelection[(int)SelectedNewTerrainType].myTerrainType, classBattle.enuTerrainImageSetting.shaded);
 
-            // setPnlBackSelectedType is not called here, so the frame does not follow the new
-            // selection.
             SelectedNewTerrainType = picTemp.myTerrainType;
+            // The frame moves behind the new selection.
+            setPnlBackSelectedType();
             callingForm.bolBlinkCursor = false;
 
             // The cursor is updated only in Drawing mode; launch placement modes keep whatever

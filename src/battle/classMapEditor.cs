@@ -1027,6 +1027,7 @@ namespace battle
             {
                 for (int intY = 0; intY < szMapSize.Height; intY++)
                 {
+                    arrTempPathMap[intX, intY] = new classBattleUnit.classPathMap();
                     arrTempPathMap[intX, intY].direction = classBattle.enuDirections._num_directions;
                     arrTempPathMap[intX, intY].intMovementCost = intMaxStepsFromStartPossible;
                 }

@@ -31,7 +31,7 @@ namespace battle
             }
             else
             {
-                if (attacker.myType == classBattleField.enuUnitType.Horsemen &&
+                if (attacker.myType == classBattle.enuUnitTypes.cavalry &&
                     attacker.intMovementPoints >= classBattleField.intCostCharge) bolCharge = true;
                 bolAttack = true;
             }
