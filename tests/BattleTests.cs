@@ -127,6 +127,7 @@ namespace Battlefield_Simulator_2019.Tests
             Assert.Equal(classBattle.enuAttackTypes.normal, cavalry.attackType);
             Assert.Equal(points - classBattleField.intCostAttack, cavalry.intMovementPoints);
             Ui.Pump(() => enemy.intSize < size);
+            // The move timer that follows the attack animation runs on the attacker.
             Ui.Pump(500);
             Ui.Close(form);
         }

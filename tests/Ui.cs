@@ -35,10 +35,9 @@ namespace Battlefield_Simulator_2019.Tests
             throw new MissingFieldException(o.GetType().Name, name);
         }
 
-        public static object Call(object o, string name, params object[] args)
+        public static void Call(object o, string name, params object[] args)
         {
-            MethodInfo m = o.GetType().GetMethods(Any).First(x => x.Name == name && x.GetParameters().Length == args.Length);
-            return m.Invoke(o, args);
+            o.GetType().GetMethods(Any).First(x => x.Name == name && x.GetParameters().Length == args.Length).Invoke(o, args);
         }
 
         /// <summary>Raises the control's Click event, as a mouse click on it does.</summary>
