@@ -164,6 +164,25 @@ namespace Battlefield_Simulator_2019.Tests
         }
 
         [Fact]
+        public void SecondBattle_OnTheSameMapPlacesBothArmiesAndBlueMovesFirst()
+        {
+            BattleField form = Ui.StartMainForm();
+            Battles.Go(form, classBattle.enuInitialUnitLocDirIndices.Red_E,
+                classBattle.enuColorControlledBy.player, classBattle.enuColorControlledBy.computer);
+            using (Ui.Answer("Yes"))
+                Ui.Get<ToolStripMenuItem>(form, "mnuLaunchBattle").PerformClick();
+
+            classBattleField field = Battles.Go(form, classBattle.enuInitialUnitLocDirIndices.Red_E,
+                classBattle.enuColorControlledBy.player, classBattle.enuColorControlledBy.computer);
+            Assert.Equal(new Size(15, 15), field.szMapSize);
+            Assert.Equal(10, Battles.Army(field, classBattle.enuUnitColors.blue).Count());
+            Assert.Equal(10, Battles.Army(field, classBattle.enuUnitColors.red).Count());
+            Ui.Pump(() => field.btnEndTurn.Visible);
+            Assert.Equal(classBattle.enuUnitColors.blue, field.TurnColor);
+            Ui.Close(form);
+        }
+
+        [Fact]
         public void Quit_ClosesTheMainForm()
         {
             BattleField form = Ui.StartMainForm();

@@ -450,8 +450,14 @@ namespace Battlefield_Simulator_2019
             }
             resetInvasionDirectionControlLabels();
 
-            // Selecting index 0 fires SelectedIndexChanged, which loads that map into the preview.
-            if (cmbLB_MapsAvailable.Items.Count > 0) cmbLB_MapsAvailable.SelectedIndex = 0;
+            // Loads the map at index 0 into the new battlefield's preview. Selecting index 0 raises
+            // SelectedIndexChanged only when it was not already selected, so the handler is then
+            // called directly.
+            if (cmbLB_MapsAvailable.Items.Count > 0)
+            {
+                if (cmbLB_MapsAvailable.SelectedIndex == 0) cmbLB_MapsAvailable_SelectedIndexChanged(cmbLB_MapsAvailable, EventArgs.Empty);
+                else cmbLB_MapsAvailable.SelectedIndex = 0;
+            }
 
             grbLaunchBattle.Visible = true;
             grbLaunchBattle.BringToFront();
