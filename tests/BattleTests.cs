@@ -133,6 +133,89 @@ namespace Battlefield_Simulator_2019.Tests
         }
 
         [Fact]
+        public void ComputerBlue_HoldsTheGapInAWallAsItsPointOfConvergence()
+        {
+            BattleField form = Ui.StartMainForm();
+            classBattleField field = Battles.Go(form, classBattle.enuInitialUnitLocDirIndices.Red_E, Computer, Player);
+            // A mountain wall between the armies, open only at (11, 7).
+            for (int y = 0; y < 15; y++)
+                if (y != 7) field.terrain[11, y].type = classBattle.enuTerrainTypes.mountain;
+            Ui.Pump(() => field.btnEndTurn.Visible, 60);
+
+            classBattleField.classPOCSearchInfo poc = field.udrPOC[(int)classBattle.enuUnitColors.blue];
+            Assert.Equal(classBattleField.enuAIStrategies.hold_POCs, field.strategyBlue);
+            Assert.Equal(new Point(11, 7), poc.POCLocs.Single().pt);
+            Assert.True(poc.POCMap[11, 7] > 1, "ranked");
+            Assert.Contains(Battles.Army(field, classBattle.enuUnitColors.blue), u => u.getDistanceBetweenSquares(u.myPosition, new Point(11, 7)) == 1);
+            Ui.Close(form);
+        }
+
+        [Fact]
+        public void CastleDefencePlan_KeepsTheFullSolutionThatLeavesTheMostPoints()
+        {
+            BattleField form = Ui.StartMainForm();
+            ListBox blue = Ui.Get<ListBox>(form, "lstLB_Units_Blue");
+            blue.Items.Clear();
+            blue.Items.AddRange(new object[] { "cavalry, lieutenant", "artillery, captain", "infantry, lieutenant", "cavalry, lieutenant" });
+            classBattleField field = Battles.Go(form, classBattle.enuInitialUnitLocDirIndices.Red_E, Player, Player);
+            Ui.Pump(() => field.btnEndTurn.Visible);
+            string cavalryInCastle = field.terrain[7, 7].unit.myIDstring, artillery = field.terrain[8, 6].unit.myIDstring,
+                cavalry = field.terrain[6, 6].unit.myIDstring;
+
+            Ui.Call(field, "OFD_setMap");
+            Ui.Call(field, "OFD_setBestOpeningMoves");
+            // The search also finds a full plan of four moves that leaves fewer points.
+            Assert.Equal(cavalryInCastle + "SE." + artillery + "SW." + cavalry + "NESE.", field.udrCDInfo.strMoveSequence);
+            Ui.Close(form);
+        }
+
+        [Fact]
+        public void ComputerCastleDefence_PassesControlOnOnceWhenAMoveEnds()
+        {
+            BattleField form = Ui.StartMainForm();
+            classBattleField field = Battles.Go(form, classBattle.enuInitialUnitLocDirIndices.Red_E, Player, Player);
+            Ui.Pump(() => field.btnEndTurn.Visible);
+            field.ColorControl[(int)classBattle.enuUnitColors.blue] = Computer;
+            field.strategyBlue = classBattleField.enuAIStrategies.defend_castle;
+            field.udrPOC[(int)classBattle.enuUnitColors.blue] = new classBattleField.classPOCSearchInfo();
+            field.udrCDInfo.strMoveSequence = "";
+            classBattleUnit head = field.Unit_Q[(int)classBattle.enuUnitColors.blue];
+
+            EndMove(field, head.next, true);
+            Assert.Same(head.next.next, field.AIControlledUnit);
+            // While the plan's moves are still made, control starts again at the head.
+            EndMove(field, head.next, false);
+            Assert.Same(head, field.AIControlledUnit);
+            Ui.Close(form);
+        }
+
+        /// <summary>The unit's next step costs more than its points, which ends its move.</summary>
+        static void EndMove(classBattleField field, classBattleUnit unit, bool initialMovesComplete)
+        {
+            field.udrCDInfo.bolInitialMovesComplete = initialMovesComplete;
+            unit.intMovementPoints = 0;
+            unit.strMovePath = "N_";
+            field.AIControlledUnit = field.udrAnimation.unit = unit;
+            field.tmrAnimateUnit_Tick(null, System.EventArgs.Empty);
+        }
+
+        [Fact]
+        public void MoveToEndOfQ_KeepsTheOnlyUnitAsTheQueue()
+        {
+            BattleField form = Ui.StartMainForm();
+            ListBox blue = Ui.Get<ListBox>(form, "lstLB_Units_Blue");
+            blue.Items.Clear();
+            blue.Items.Add("infantry, lieutenant");
+            classBattleField field = Battles.Go(form, classBattle.enuInitialUnitLocDirIndices.Red_E, Player, Player);
+            classBattleUnit unit = field.Unit_Q[(int)classBattle.enuUnitColors.blue];
+
+            field.moveToEndOfQ(ref field.Unit_Q[(int)classBattle.enuUnitColors.blue], ref unit);
+            Assert.Same(unit, field.Unit_Q[(int)classBattle.enuUnitColors.blue]);
+            Assert.Null(unit.next);
+            Ui.Close(form);
+        }
+
+        [Fact]
         public void ComputerBattle_IsPlayedUntilOneSideIsGone()
         {
             BattleField form = Ui.StartMainForm();

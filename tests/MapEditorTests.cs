@@ -91,6 +91,15 @@ namespace Battlefield_Simulator_2019.Tests
                 .dir[(int)classBattle.enuInitialUnitLocDirIndices.Red_E].pt[0]);
             Assert.Equal(new Point(2, 2), Ui.Get<Point[]>(editor, "udrBlueLaunchLocs")[0]);
 
+            // A reopened Edit Controls window shows 15 x 15 over the 12 x 11 map; a larger map
+            // still loads.
+            editor.formEditControls.Close();
+            using (Ui.AnswerFile(Path.GetFullPath("Castle.map"), "Open"))
+                Ui.Call(editor, "mnuLoad_Click", null, EventArgs.Empty);
+            Assert.Equal(new Size(15, 15), editor.szMapSize);
+            Assert.Equal(classBattle.enuTerrainTypes.castle, Terrain(editor, 7, 7));
+            Assert.Equal(classBattle.enuTerrainTypes.water, Terrain(editor, 11, 4));
+
             Ui.Call(editor, "mnuQuit_Click", null, EventArgs.Empty);
             Assert.True(editor.IsDisposed);
             Assert.True(editor.formEditControls.IsDisposed);

@@ -357,10 +357,10 @@ namespace Battlefield_Simulator_2019
         {
             if (battlefield != null)
             {
-                // Both operands test player, so only that queue decides whether the user is asked
-                // before the current battle is dropped.
-                if (battlefield.Unit_Q[(int)battle.classBattle.enuColorControlledBy.player] != null &&
-                    battlefield.Unit_Q[(int)battle.classBattle.enuColorControlledBy.player] != null)
+                // While both armies are still on the field, the user is asked before the current
+                // battle is dropped.
+                if (battlefield.Unit_Q[(int)battle.classBattle.enuUnitColors.red] != null &&
+                    battlefield.Unit_Q[(int)battle.classBattle.enuUnitColors.blue] != null)
                 {
                     if (MessageBox.Show("Quit current battle?", "Are you sure?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {

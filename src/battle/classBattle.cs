@@ -347,6 +347,7 @@ namespace battle {
 					new PointF(0, 0)
 					);
 			}
+			font.Dispose();
 			
 			return bitcmp;
 		} // end of public bitmap getFontBitMap(string strText)

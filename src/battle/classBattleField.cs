@@ -684,7 +684,10 @@ namespace battle
             // Height gets an extra half cell because even columns are drawn half a cell lower. For
             // 10 rows at 55 px the bitmap is 577 px tall.
             bitmap1 = new Bitmap(szMapSize.Width * intMapGridSize, (int)((szMapSize.Height + .5) * intMapGridSize));
+            Image imgOld = picMap.Image;
             picMap.Image = bitmap1;
+            if (imgOld != null) imgOld.Dispose();
+            if (gr != null) gr.Dispose();
             gr = Graphics.FromImage(bitmap1);
             //and now we'll be ready to draw
 
@@ -702,6 +705,7 @@ namespace battle
             //after the bitmap has been drawn upon.
             picMap.Width = szMapSize.Width * intMapGridSize;
             picMap.Height = (int)((szMapSize.Height + .5) * intMapGridSize);
+            if (bm_Map_Original != null) bm_Map_Original.Dispose();
             bm_Map_Original = new Bitmap(picMap.Image);
             picMap.Refresh();
             btnDebug.BringToFront();
@@ -1349,7 +1353,7 @@ namespace battle
         }
         /// <summary>
         /// Unlinks unitNew and appends it after the current last unit. When unitNew was the only
-        /// unit, unitQ becomes null after unlinking.
+        /// unit, it becomes the queue again.
         /// </summary>
         public void moveToEndOfQ(ref classBattleUnit unitQ, ref classBattleUnit unitNew)
         {
@@ -1391,9 +1395,13 @@ namespace battle
                 unitNew.previous = null;
                 //now we move to end of queue
                 classBattleUnit thisQ = unitQ;
-                while (thisQ.next != null) thisQ = thisQ.next;
-                thisQ.next = unitNew;
-                unitNew.previous = thisQ;
+                if (thisQ == null) unitQ = unitNew;
+                else
+                {
+                    while (thisQ.next != null) thisQ = thisQ.next;
+                    thisQ.next = unitNew;
+                    unitNew.previous = thisQ;
+                }
                 unitQ_Semaphore.Release();
             }
         }
@@ -1656,13 +1664,14 @@ namespace battle
                             {//we have one more, background initial moves to query
                                 AIControlledUnit = Unit_Q[(int)TurnColor];
                                 udrCDInfo.bolInitialMovesComplete = true;
+                                AI_ControlThisUnit();
                             }
                             else
                                 AI_ControlNextUnit();
                     }
-                    // For a blue defend_castle turn this call runs after the branch above, so
-                    // control can pass on twice in one tick.
-                    AI_ControlNextUnit();
+                    // A blue defend_castle turn has passed control on in the branch above.
+                    if (TurnColor != enuUnitColors.blue || strategyBlue != enuAIStrategies.defend_castle)
+                        AI_ControlNextUnit();
                 }
                 else
                     udrAnimation.flag = false;
@@ -1804,8 +1813,10 @@ namespace battle
             int i = (udrAnimation.intAnimationCounter % 5) + 1;
             double dblPercent_ofLength = 0.5;
             // The horse faces left when the attacker is to the right of its target.
-            Bitmap bmpHorse = new Bitmap((unit_Animated.myPosition.X > unit_Animated.unitIAmAttacking.myPosition.X) ? Battlefield_Simulator_2019.Resources.horse_Left : Battlefield_Simulator_2019.Resources.horse_Right,
+            Bitmap bmpResource = (unit_Animated.myPosition.X > unit_Animated.unitIAmAttacking.myPosition.X) ? Battlefield_Simulator_2019.Resources.horse_Left : Battlefield_Simulator_2019.Resources.horse_Right;
+            Bitmap bmpHorse = new Bitmap(bmpResource,
                 (int)(intMapGridSize * dblPercent_ofLength), (int)(intMapGridSize * dblPercent_ofLength));
+            bmpResource.Dispose();
             System.Drawing.Point udrFrom = new System.Drawing.Point(getGridMapObjectLeft(unit_Animated.myPosition) + (intMapGridSize / 2), getGridMapObjectTop(unit_Animated.myPosition) + (intMapGridSize / 2));
             System.Drawing.Point udrTo = new System.Drawing.Point(getGridMapObjectLeft(unit_Animated.unitIAmAttacking.myPosition) + (intMapGridSize / 2), getGridMapObjectTop(unit_Animated.unitIAmAttacking.myPosition) + (intMapGridSize / 2));
             int intCourseDistance = (int)Math.Sqrt(Math.Pow(udrFrom.X - udrTo.X, 2) + Math.Pow(udrFrom.Y - udrTo.Y, 2));
@@ -1832,6 +1843,7 @@ namespace battle
                 gr1.DrawImage(bmpHorse, udrHorsePt);
                 picMap.Refresh();
             }
+            bmpHorse.Dispose();
         }
         /// <summary>
         /// The defender is checked first. When it dies, the attacker's full stop is lifted if no
@@ -2131,15 +2143,15 @@ namespace battle
 
         /// <summary>
         /// Joins strStepFromParent up the parent chain into the full move string, root first, and
-        /// sums the movement points left across all units. Unsolved equals Pos.Length - 1, so a
-        /// single remaining position reports 0.
+        /// sums the movement points left across all units. Unsolved equals Pos.Length, so a full
+        /// solution reports 0.
         /// </summary>
         private classOpenFieldDefenseSearch_Result OFD_GetResult(classOpenFieldDefenseSearchTreeNode thisNode)
         {
             classOpenFieldDefenseSearch_Result udrResult = new classOpenFieldDefenseSearch_Result();
             udrResult.intTotalMovementPointsLeft = 0;
             udrResult.strMoves = thisNode.strStepFromParent;
-            udrResult.intNumberPosLeftUnsolved = thisNode.OFDInfo.Pos.Length - 1;
+            udrResult.intNumberPosLeftUnsolved = thisNode.OFDInfo.Pos.Length;
             classOpenFieldDefenseSearchTreeNode traceBackNode = thisNode;
             while (traceBackNode.parentNode != null)
             {
@@ -2610,9 +2622,9 @@ namespace battle
         }
         /// <summary>
         /// Depth-first search over fill and vacate steps, capped at 5000 node expansions. It keeps
-        /// the result with the fewest unsolved positions. Among full solutions, the kept result
-        /// changes only when it leaves more movement points than the new result. The chosen move
-        /// string goes into strMoveSequence.
+        /// the result with the fewest unsolved positions. A full solution replaces a partial one,
+        /// and among full solutions the one leaving the most movement points is kept. The chosen
+        /// move string goes into strMoveSequence.
         /// </summary>
         private void OFD_setBestOpeningMoves()
         {
@@ -2653,7 +2665,7 @@ namespace battle
                     }
 
                     if (udrResult.intNumberPosLeftUnsolved == 0) {
-                        if (udrSolution.intTotalMovementPointsLeft > udrResult.intTotalMovementPointsLeft)
+                        if (udrSolution.intNumberPosLeftUnsolved != 0 || udrSolution.intTotalMovementPointsLeft < udrResult.intTotalMovementPointsLeft)
                             udrSolution = udrResult;
                     }
                     else//we don't have a full solution. 
@@ -2921,14 +2933,14 @@ namespace battle
             do
             {
                 Array.Resize<classBattleField.classPOCSearchInfo>(ref udrPOCInfoStruct, udrPOCInfoStruct.Length + 1);
-                for (int i = 0; i < udrPOCInfoStruct.Length; i++) udrPOCInfoStruct[i] = new classBattleField.classPOCSearchInfo();
+                for (int i = 0; i < udrPOCInfoStruct.Length; i++) if (udrPOCInfoStruct[i] == null) udrPOCInfoStruct[i] = new classBattleField.classPOCSearchInfo();
                 udrPOCInfoStruct[udrPOCInfoStruct.Length - 1].POCMap = new Int16[szMapSize.Width, szMapSize.Height];
                 udrPOCInfoStruct[udrPOCInfoStruct.Length - 1].POCLocs = new classBattleField.classPOCLocs[0];
                 for (int x = 0; x < szMapSize.Width; x++)
                     for (int y = 0; y < szMapSize.Height; y++)
                         udrPOCInfoStruct[udrPOCInfoStruct.Length - 1].POCMap[x, y] = (Int16)((impassableTerrain(terrain[x, y].type)) ? -1 : 0);
                 Array.Resize<classBattleField.classPOCSearchInfo>(ref udrPOCArray, udrPOCArray.Length + 1);
-                for (int i = 0; i < udrPOCArray.Length; i++) udrPOCArray[i] = new classBattleField.classPOCSearchInfo();
+                for (int i = 0; i < udrPOCArray.Length; i++) if (udrPOCArray[i] == null) udrPOCArray[i] = new classBattleField.classPOCSearchInfo();
                 udrPOCArray[udrPOCArray.Length - 1].bolAvoidMap = new bool[szMapSize.Width, szMapSize.Height];
                 udrPOCArray[udrPOCArray.Length - 1].POCMap = new Int16[szMapSize.Width, szMapSize.Height];
                 udrPOCArray[udrPOCArray.Length - 1].POCLocs = new classBattleField.classPOCLocs[0];
@@ -2962,6 +2974,7 @@ namespace battle
                 setDefensiveStrength(ref udrPOCInfoStruct[udrPOCInfoStruct.Length - 1]);//from path of POCs
                 if (udrPOCInfoStruct[udrPOCInfoStruct.Length - 1].POCLocs.Length > 0)
                 {
+                    udrPOCInfoStruct[udrPOCInfoStruct.Length - 1].shrNumFound = (Int16)udrPOCInfoStruct[udrPOCInfoStruct.Length - 1].POCLocs.Length;
                     classBattleUnit thisUnit = Unit_Q[((int)TurnColor + 1) % 2];
                     while (thisUnit != null)
                     {
@@ -3056,7 +3069,7 @@ namespace battle
 
             Point udrPlaceHolder = cLibBattle.getPos(0, 0);
             udrAIShortestPathToEnemy = udrPOCInfo.unit.getShortestPathToAllEnemyUnits(udrPOCInfo.unit.myPosition, udrPOCInfo.bolAvoidMap);
-            for (int i = 0; i < udrAIShortestPathToEnemy.Length; i++) udrAIShortestPathToEnemy[i] = new classAIShortestPathToEnemy();
+            for (int i = 0; i < udrAIShortestPathToEnemy.Length; i++) if (udrAIShortestPathToEnemy[i] == null) udrAIShortestPathToEnemy[i] = new classAIShortestPathToEnemy();
             if (udrAIShortestPathToEnemy.Length == 0) return false;//
             else
             {
@@ -3280,9 +3293,9 @@ namespace battle
             if (bolLastPOCFound)
             {
                 udrPOCInfo.bolAvoidMap[udrLastPOC.X, udrLastPOC.Y] = true;
-                // The flag records whether any unit of queue index 0 can reach the square within
-                // its maximum movement points.
-                bool bolCouldRepresentSquare = CanUnitInQReachThisLocationWithMaxMovementPoints(ref Unit_Q[0], udrLastPOC);
+                // The flag records whether any unit of this side can reach the square within its
+                // maximum movement points.
+                bool bolCouldRepresentSquare = CanUnitInQReachThisLocationWithMaxMovementPoints(ref Unit_Q[(int)TurnColor], udrLastPOC);
                 addPOC(ref udrPOCInfo, udrLastPOC, bolCouldRepresentSquare);
                 foreach (Point p in udrTempPathsTraveled) udrPOCInfo.bolAvoidMap[p.X, p.Y] = false;//clear out avoid map
             }

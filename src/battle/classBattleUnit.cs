@@ -157,6 +157,7 @@ namespace battle
         /// </summary>
         public void setMyImage()
         {
+            if (myBitMap != null) myBitMap.Dispose();
             myBitMap = (Bitmap)myOriginalBitMap.Clone();
             using (Graphics g = Graphics.FromImage(myBitMap))
             {
@@ -164,12 +165,14 @@ namespace battle
                 Bitmap imgStrNumMovePts = battlefield.cLibBattle.getFontBitMap(strNumberOfMovePoints);
                 Point ptLoc1 = new Point((int)(myBitMap.Width*0.05), (int)(myBitMap.Height*.40));
                 g.DrawImage(imgStrNumMovePts, ptLoc1.X, ptLoc1.Y, (int)(myBitMap.Width * 0.95), (int)(myBitMap.Height * 0.30));
+                imgStrNumMovePts.Dispose();
 
                 string strNumSoldiers = intSize.ToString(); 
                 Bitmap imgStrNumSoldiers = battlefield.cLibBattle.getFontBitMap(strNumSoldiers);
                 imgStrNumSoldiers.MakeTransparent();
                 Point ptLoc2 = new Point((int)(myBitMap.Width * 0.15), (int)(myBitMap.Height * 0.70));
                 g.DrawImage(imgStrNumSoldiers, ptLoc2.X, ptLoc2.Y, (int)(myBitMap.Width * 0.80), (int)(myBitMap.Height * 0.30));
+                imgStrNumSoldiers.Dispose();
             }
         }
 
@@ -224,6 +227,7 @@ namespace battle
 
                 }
                 g.DrawImage(bitMap, new Point(battlefield.getGridMapObjectLeft(myPosition), battlefield.getGridMapObjectTop(myPosition)));
+                bitMap.Dispose();
             }
 
             battlefield.picMap.Refresh();
@@ -297,7 +301,7 @@ namespace battle
             imgTerrainBehindMe = new Bitmap(rectTmp.Width, rectTmp.Height);
             using (Graphics g = Graphics.FromImage(imgTerrainBehindMe))
             {
-                g.DrawImage(battlefield.bm_Map_Original, ptLoc.X, ptLoc.Y, rectTmp.Width, rectTmp.Height);
+                g.DrawImage(battlefield.bm_Map_Original, 0, 0, rectTmp, GraphicsUnit.Pixel);
             }
 
             using (Graphics g = Graphics.FromImage(battlefield.picMap.Image))
@@ -1768,10 +1772,10 @@ namespace battle
                         {
 
                             // Melee units accept any square that reaches a target. Artillery
-                            // accepts a square only if it is more than one square from
-                            // udrTargetLoc.
+                            // accepts a square only if it is more than one square from the
+                            // target just found, udrAttackLoc.
                             if (intRange == 1 ||
-                                (myType == classBattle.enuUnitTypes.artillery && getDistanceBetweenSquares(udrPt, udrTargetLoc) > 1))  //Attack from this position results in a move
+                                (myType == classBattle.enuUnitTypes.artillery && getDistanceBetweenSquares(udrPt, udrAttackLoc) > 1))  //Attack from this position results in a move
                             {
                                 Array.Resize(ref SPele_Array, SPele_Array.Length + 1);
                                 SPele_Array[SPele_Array.Length - 1] = new classBattleField.classAIShortestPathToEnemy();
@@ -1911,7 +1915,7 @@ namespace battle
                     if (udrPt.X >= 0 && udrPt.Y >= 0 && udrPt.X < battlefield.szMapSize.Width && udrPt.Y < battlefield.szMapSize.Height)
                     {
                         int intTmp = SPele_Current.intMovementCost + 1;
-                        if (intTmp < PathMapArray[udrPt.X, udrPt.Y].intMovementCost && udrPOC.POCMap[udrPt.X, udrPt.Y] <= 0)
+                        if (intTmp < PathMapArray[udrPt.X, udrPt.Y].intMovementCost && udrPOC.POCMap[udrPt.X, udrPt.Y] >= 0)
                             strPath += dir.ToString();
                     }
                 }
@@ -1921,8 +1925,8 @@ namespace battle
                 }
                 else
                 {
-                    // Visited non-POC squares go negative. Only squares still at 0 are queued
-                    // below, which stops any square from being flooded twice.
+                    // Visited non-POC squares go negative. Only POCs and squares still at 0 are
+                    // queued below, which stops any square from being flooded twice.
                     udrPOC.POCMap[SPele_Current.pos.X, SPele_Current.pos.Y]--;
 
                     while (strPath.Length > 0)
@@ -1941,7 +1945,7 @@ namespace battle
 
                         //If enemy unit, treat like impassible terrain
                         if (intTmp < PathMapArray[udrPt.X, udrPt.Y].intMovementCost  && ! bolAvoidMapLoc[udrPt.X,udrPt.Y])                    
-                            if (udrPOC.POCMap[udrPt.X, udrPt.Y] == 0)
+                            if (udrPOC.POCMap[udrPt.X, udrPt.Y] >= 0)
                         {
                             PathMapArray[udrPt.X, udrPt.Y].direction = battlefield.getOppositedirection(oppositeDir);
                             PathMapArray[udrPt.X, udrPt.Y].intMovementCost = intTmp;

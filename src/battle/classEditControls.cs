@@ -476,9 +476,10 @@ namespace battle
         private void picTerrainType_MouseClick(object sender, MouseEventArgs e)
         {
             classPicSelection picTemp = (classPicSelection)sender;
-            // Shades the previously selected picture. This must happen before
-            // SelectedNewTerrainType changes, since that value is the index.
-            picSelection[(int)SelectedNewTerrainType].Image = callingForm.cLibBattle.getTerrainImage(picSelection[(int)SelectedNewTerrainType].myTerrainType, classBattle.enuTerrainImageSetting.shaded);
+            // Shades the previously selected picture, unless it is the one clicked. This must
+            // happen before SelectedNewTerrainType changes, since that value is the index.
+            if (picTemp.myTerrainType != SelectedNewTerrainType)
+                picSelection[(int)SelectedNewTerrainType].Image = callingForm.cLibBattle.getTerrainImage(picSelection[(int)SelectedNewTerrainType].myTerrainType, classBattle.enuTerrainImageSetting.shaded);
 
             SelectedNewTerrainType = picTemp.myTerrainType;
             // The frame moves behind the new selection.

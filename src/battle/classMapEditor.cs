@@ -100,8 +100,6 @@ namespace battle
             gr = picMap.CreateGraphics();
             szMapSize.Width = 15;
             szMapSize.Height = 15;
-            // The edit form has to exist before resizeMap, because initLaunchLocs reads its launch
-            // counters.
             createEditForm();
             resizeMap();
             displayMap();
@@ -233,7 +231,7 @@ namespace battle
                     udrRedLaunchLocs.dir[intRedLaunchDirIndex].pt[formEditControls.intCurrentRedLaunchLabelCounter] = udrMouseHoverIndex;
                     setTerrainInitUnitLoc(
                         udrMouseHoverIndex,
-                        (classBattle.enuInitialUnitLocDirIndices)formEditControls.intCurrentRedLaunchLabelCounter,
+                        (classBattle.enuInitialUnitLocDirIndices)intRedLaunchDirIndex,
                         formEditControls.intCurrentRedLaunchLabelCounter);
                     formEditControls.intCurrentRedLaunchLabelCounter =
                         (formEditControls.intCurrentRedLaunchLabelCounter + 1) % 10;
@@ -391,10 +389,7 @@ namespace battle
             for (int intTemp = 0; intTemp < udrBlueLaunchLocs.Length; intTemp++)
             {
                 udrBlueLaunchLocs[intTemp] = udrBlueStart;
-                // This overload takes its index from the edit form's Blue counter, so
-                // formEditControls must already exist when this runs. That is why the constructor
-                // creates the edit form before resizeMap.
-                setTerrainInitUnitLoc(udrBlueStart, classBattle.enuInitialUnitLocDirIndices.Blue);
+                setTerrainInitUnitLoc(udrBlueStart, classBattle.enuInitialUnitLocDirIndices.Blue, intTemp);
                 udrBlueStart = getNextPos(udrBlueStart, arrDirections[intTemp]);
             }
         }
@@ -449,9 +444,9 @@ namespace battle
             if (sfd.ShowDialog() == DialogResult.OK)
             {
                 string strFilename = sfd.FileName;
-                // When the name contains a dot, the last four characters are dropped and ".map" is
-                // appended. Example: "level.map" becomes "level" and then "level.map" again.
-                if (strFilename.Contains(".")) strFilename = strFilename.Substring(0,strFilename.Length - ".map".Length);
+                // When the name has an extension, it is dropped and ".map" is appended. Example:
+                // "level.map" becomes "level" and then "level.map" again.
+                if (Path.HasExtension(strFilename)) strFilename = Path.ChangeExtension(strFilename, null);
                 strFilename += ".map";
                 BinaryFormatter bf = new BinaryFormatter();                
                 Stream fs = new FileStream(strFilename, FileMode.Create);
@@ -523,7 +518,7 @@ namespace battle
                     bf.Binder = new classMapFileBinder();
                     if (File.Exists(strFilename))
                     {
-                        Stream fs = new FileStream(strFilename, FileMode.Open);
+                        using Stream fs = new FileStream(strFilename, FileMode.Open);
                         szMapSize.Width = (byte)bf.Deserialize(fs);
                         szMapSize.Height = (byte)bf.Deserialize(fs);
                         formEditControls.nudHeight.Value = szMapSize.Height;
@@ -543,6 +538,9 @@ namespace battle
                             {
                                 string strValidRowTerrain = "GFRWMC";
                                 szMapSize.Width = arrayStr[0].Length;
+                                // Every cell of the file's size is built first, since the size
+                                // spinners resize the map only when their values change.
+                                resizeMap();
                                 // TerrainColumns is resized to one extra column. Only the first
                                 // Width columns are filled or read.
                                 Array.Resize(ref TerrainColumns, szMapSize.Width + 1);
@@ -656,9 +654,12 @@ namespace battle
             // The bitmap is half a cell taller than the row count because even columns are drawn
             // half a cell lower; with 15 rows and 35 px cells that is 15.5 * 35 = 542 px.
             Bitmap bmp = new Bitmap(szMapSize.Width * intMapGridSize, (int)((szMapSize.Height + 0.5) * intMapGridSize));
+            Image imgOld = picMap.Image;
             picMap.Image = (Image)bmp;
+            if (imgOld != null) imgOld.Dispose();
             // gr is repointed at the new bitmap's Graphics, so every later displayMapLoc call
             // draws into picMap.Image rather than onto the screen.
+            gr.Dispose();
             gr = Graphics.FromImage(bmp);
             if (TerrainColumns != null && TerrainColumns[0].Rows != null)
             {
@@ -680,6 +681,7 @@ namespace battle
             // The cursor image is a third of a cell; with 35 px cells that is 11 px.
             Bitmap bt = new Bitmap(cLibBattle.getTerrainImage(terrainType), intMapGridSize / 3, intMapGridSize / 3);
             IntPtr ptr = bt.GetHicon();
+            bt.Dispose();
             return new Cursor(ptr);
         }
         private void displayBolToggleBrush()
@@ -722,7 +724,7 @@ namespace battle
                     udrRedLaunchLocs.dir[intRedLaunchDirIndex].pt[formEditControls.intCurrentRedLaunchLabelCounter] = udrMouseHoverIndex;
                     setTerrainInitUnitLoc(
                         udrMouseHoverIndex,
-                        (classBattle.enuInitialUnitLocDirIndices)formEditControls.intCurrentRedLaunchLabelCounter,
+                        (classBattle.enuInitialUnitLocDirIndices)intRedLaunchDirIndex,
                         formEditControls.intCurrentRedLaunchLabelCounter);
                     formEditControls.intCurrentRedLaunchLabelCounter =
                         (formEditControls.intCurrentRedLaunchLabelCounter + 1) % 10;
@@ -1080,7 +1082,7 @@ namespace battle
                         if ((intComputedValue < arrTempPathMap[nextPos.X, nextPos.Y].intMovementCost) && (TerrainColumns[nextPos.X].Rows[nextPos.Y].type == terrainToReplace))
                         {
                             arrTempPathMap[nextPos.X, nextPos.Y].intMovementCost = intComputedValue;
-                            classFloodFillElement newEle2 = new classFloodFillElement(arrTempPathMap[nextPos.X, nextPos.Y].intStepsFromStart, nextPos);
+                            classFloodFillElement newEle2 = new classFloodFillElement(intComputedValue, nextPos);
                             enQFloodFillElement(ref ele, ref newEle2);
                         }
                     }
@@ -1206,9 +1208,9 @@ namespace battle
                     lbls[intCounter].Left = getGridMapObjectLeft(udrLocs[intCounter]) + 5;
                     lbls[intCounter].Visible = true;
                     lbls[intCounter].BringToFront();
-                    // The label whose index equals intCurrentRedLaunchLabelCounter is drawn with
+                    // The label whose index equals its colour's current slot counter is drawn with
                     // inverted colours.
-                    if (intCounter == formEditControls.intCurrentRedLaunchLabelCounter)
+                    if (intCounter == (clr == classBattle.enuUnitColors.blue ? formEditControls.intCurrentBlueLaunchLabelCounter : formEditControls.intCurrentRedLaunchLabelCounter))
                     {
                         lbls[intCounter].ForeColor = (clr == classBattle.enuUnitColors.blue ? Color.Blue : Color.Red);
                         lbls[intCounter].BackColor = Color.Black;
