@@ -91,9 +91,9 @@ namespace Battlefield_Simulator_2019.Tests
                 .dir[(int)classBattle.enuInitialUnitLocDirIndices.Red_E].pt[0]);
             Assert.Equal(new Point(2, 2), Ui.Get<Point[]>(editor, "udrBlueLaunchLocs")[0]);
 
-            // A reopened Edit Controls window shows 15 x 15 over the 12 x 11 map; a larger map
-            // still loads.
+            // A reopened Edit Controls window shows the map's size, so a larger map still loads.
             editor.formEditControls.Close();
+            Assert.Equal(11, editor.formEditControls.nudHeight.Value);
             using (Ui.AnswerFile(Path.GetFullPath("Castle.map"), "Open"))
                 Ui.Call(editor, "mnuLoad_Click", null, EventArgs.Empty);
             Assert.Equal(new Size(15, 15), editor.szMapSize);

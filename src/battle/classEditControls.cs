@@ -88,7 +88,7 @@ namespace battle
             // Map sides cannot go below 10 cells (the countdown constant) or above 100.
             nudWidth.Minimum = intBlindRedLocResetCountdown_max;
             nudWidth.Maximum = 100;
-            nudWidth.Value = 15;
+            nudWidth.Value = callingForm.szMapSize.Width;
             // Both spinners start right of the wider of the two labels, so they line up in one
             // column.
             nudWidth.Left = lblWidth.Left + (lblWidth.Width > lblHeight.Width ? lblWidth.Width : lblHeight.Width) + 5;
@@ -100,7 +100,7 @@ namespace battle
             nudHeight = new NumericUpDown();
             nudHeight.Minimum = intBlindRedLocResetCountdown_max;
             nudHeight.Maximum = 100;
-            nudHeight.Value = 15;
+            nudHeight.Value = callingForm.szMapSize.Height;
             nudHeight.Left = lblHeight.Left + (lblWidth.Width > lblHeight.Width ? lblWidth.Width : lblHeight.Width) + 5;
             nudHeight.Top = lblHeight.Top;
             nudHeight.Width = nudWidth.Width;
@@ -264,8 +264,8 @@ namespace battle
             tmrRedLocReset.Tick += new EventHandler(tmrRedLocReset_Tick);
             tmrRedLocReset.Interval = 500;
 
-            // Hooked up last, so setting the initial value of 15 above does not resize the map or
-            // start a blink.
+            // Hooked up last, so setting the initial values to the map's size above does not resize
+            // the map or start a blink.
             nudHeight.ValueChanged += new EventHandler(nudHeight_ValueChanged);
             nudWidth.ValueChanged += new EventHandler(nudWidth_ValueChanged);
         }

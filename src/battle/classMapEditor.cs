@@ -538,9 +538,6 @@ namespace battle
                             {
                                 string strValidRowTerrain = "GFRWMC";
                                 szMapSize.Width = arrayStr[0].Length;
-                                // Every cell of the file's size is built first, since the size
-                                // spinners resize the map only when their values change.
-                                resizeMap();
                                 // TerrainColumns is resized to one extra column. Only the first
                                 // Width columns are filled or read.
                                 Array.Resize(ref TerrainColumns, szMapSize.Width + 1);
